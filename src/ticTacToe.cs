@@ -100,6 +100,17 @@ namespace CSharpTicTacToe
     {
         private BoardSpace[,] m_BoardSpaces;
 
+        public void InitBoard()
+        {
+            // Each space is a 30-pixel square centred in its own 50-pixel hit-test band.
+            m_BoardSpaces = new BoardSpace[3, 3];
+            for (int x = 0; x < 3; x++)
+            {
+                for (int y = 0; y < 3; y++)
+                    m_BoardSpaces[x, y] = new BoardSpace(Mark.Blank, x * 50 + 10, y * 50 + 10, x * 50 + 40, y * 50 + 40);
+            }
+        }
+
         public void ClearBoard()
         {
             for (int x = 0; x < 3; x++)
@@ -109,9 +120,26 @@ namespace CSharpTicTacToe
             }
         }
 
-        public Player EvaluateGame()
+        /// <summary>
+        /// Returns the player whose marks fill a row, a column or a diagonal, or null while no line
+        /// is full.
+        /// </summary>
+        public Player? EvaluateGame()
         {
-            return Player.XPlayer;
+            BoardSpace[,] spaces = this.m_BoardSpaces;
+            Player? winner = LineOwner(spaces[0, 0], spaces[1, 1], spaces[2, 2]) ?? LineOwner(spaces[2, 0], spaces[1, 1], spaces[0, 2]);
+
+            // column i, then row i
+            for (int i = 0; i < 3 && winner == null; i++)
+                winner = LineOwner(spaces[i, 0], spaces[i, 1], spaces[i, 2]) ?? LineOwner(spaces[0, i], spaces[1, i], spaces[2, i]);
+            return winner;
+        }
+
+        private static Player? LineOwner(BoardSpace a, BoardSpace b, BoardSpace c)
+        {
+            if (a.m_mark == Mark.Blank || a.m_mark != b.m_mark || a.m_mark != c.m_mark)
+                return null;
+            return a.m_mark == Mark.XMark ? Player.XPlayer : Player.OPlayer;
         }
 
         /// <summary>
@@ -209,6 +237,15 @@ namespace CSharpTicTacToe
 
     public class CSharpTicTacToe : Form
     {
+        public CSharpTicTacToe()
+        {
+            this.Text = "Tic Tac Toe";
+            this.m_board.InitBoard();
+
+            // The menu sits outside the client area, so the grid keeps its place.
+            this.Menu = new MainMenu(new MenuItem[] { new MenuItem("Restart", new EventHandler(this.Restart)) });
+        }
+
         private void Restart(System.Object sender, EventArgs e)
         {
             // Crosses always move first after a restart.
@@ -237,6 +274,15 @@ namespace CSharpTicTacToe
 
             // Invalidate requests a repaint, and the new mark only appears once OnPaint runs.
             this.Invalidate();
+
+            // Update paints the winning mark before the message, then a new game starts.
+            Player? winner = this.m_board.EvaluateGame();
+            if (winner != null)
+            {
+                this.Update();
+                MessageBox.Show(winner == Player.XPlayer ? "Crosses win!" : "Noughts win!", this.Text);
+                this.Restart(this, EventArgs.Empty);
+            }
         }
 
         protected override void OnPaint(PaintEventArgs e)
