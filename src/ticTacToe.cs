@@ -82,6 +82,7 @@ namespace CSharpTicTacToe
                     g.DrawEllipse(pen, this.m_left, this.m_top, width, height);
                     break;
             }
+            pen.Dispose();
         }
 
         public Mark m_mark;
@@ -140,6 +141,20 @@ namespace CSharpTicTacToe
             if (a.m_mark == Mark.Blank || a.m_mark != b.m_mark || a.m_mark != c.m_mark)
                 return null;
             return a.m_mark == Mark.XMark ? Player.XPlayer : Player.OPlayer;
+        }
+
+        /// <summary>
+        /// Counts the spaces that hold no mark yet.
+        /// </summary>
+        public int CountBlanks()
+        {
+            int blanks = 0;
+            foreach (BoardSpace space in this.m_BoardSpaces)
+            {
+                if (space.m_mark == Mark.Blank)
+                    blanks++;
+            }
+            return blanks;
         }
 
         /// <summary>
@@ -225,6 +240,7 @@ namespace CSharpTicTacToe
             g.DrawLine(pen, 50, 1, 50, 150);
             g.DrawLine(pen, 1, 100, 150, 100);
             g.DrawLine(pen, 100, 1, 100, 150);
+            pen.Dispose();
 
             //let each board space render the marks that apply to them
             for (int x = 0; x < 3; x++)
@@ -260,10 +276,12 @@ namespace CSharpTicTacToe
 
             // HitTest both places the mark and reports where the click landed, so it runs before
             // the turn changes.
+            int blanks = this.m_board.CountBlanks();
             Positions pos = this.m_board.HitTest(e.X, e.Y, m_Player);
 
-            // A click outside the grid leaves the turn with the same player.
-            if (pos == Positions.Unknown)
+            // A click outside the grid, or on a space that is already marked, places nothing and
+            // leaves the turn with the same player.
+            if (pos == Positions.Unknown || this.m_board.CountBlanks() == blanks)
                 return;
 
             //switch the player
@@ -292,7 +310,8 @@ namespace CSharpTicTacToe
 
             // The whole client area is painted over first so that cleared marks from an earlier
             // game do not remain on screen.
-            g.FillRectangle(new SolidBrush(Color.FromArgb(250, Color.White)), this.ClientRectangle);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(250, Color.White)))
+                g.FillRectangle(brush, this.ClientRectangle);
             m_board.Render(g);
         }
 

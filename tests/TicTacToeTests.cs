@@ -58,12 +58,13 @@ namespace CSharpTicTacToe.Tests
         const Mark X = Mark.XMark, O = Mark.OMark, _ = Mark.Blank;
 
         [Fact]
-        public void ClicksDrawAlternateMarksAndClicksOutsideChangeNothing()
+        public void ClicksDrawAlternateMarksAndClicksOutsideOrOnMarksChangeNothing()
         {
             TestForm form = new TestForm();
             form.ClickAt(25, 25);
             form.ClickAt(75, 120);
             form.ClickAt(200, 200);
+            form.ClickAt(75, 120);
 
             AssertMarks(form, X, _, _, _, _, _, _, O, _);
             Assert.Equal(Player.XPlayer, form.m_Player);
